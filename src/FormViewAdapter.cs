@@ -1444,11 +1444,11 @@ namespace IRConfigurator
                 if (nodeTarget == null)
                 {
                     nodeTarget = treeView1.Nodes[0];
-                    insertIndex = nodeTarget.Nodes.Count + 1;
+                    insertIndex = nodeTarget.Nodes.Count;
                 }
                 else if (nodeTarget == treeView1.Nodes[0])
                 {
-                    insertIndex = nodeTarget.Nodes.Count + 1;
+                    insertIndex = nodeTarget.Nodes.Count;
                 }
                 else if (((IRMenuItem)nodeTarget.Tag).ItemType == MenuItemType.ItemFunction)
                 {
@@ -1464,7 +1464,7 @@ namespace IRConfigurator
                 }
                 else
                 {
-                    insertIndex = nodeTarget.Nodes.Count + 1;
+                    insertIndex = nodeTarget.Nodes.Count;
                 }
 
 
@@ -1809,7 +1809,7 @@ namespace IRConfigurator
             int insertIndex;
             if (nodeTarget.Tag == null)
             {
-                insertIndex = nodeTarget.Nodes.Count + 1;
+                insertIndex = nodeTarget.Nodes.Count;
             }
             else if (((IRMenuItem)nodeTarget.Tag).ItemType == MenuItemType.ItemFunction)
             {
@@ -1818,7 +1818,7 @@ namespace IRConfigurator
             }
             else
             {
-                insertIndex = nodeTarget.Nodes.Count + 1;
+                insertIndex = nodeTarget.Nodes.Count;
             }
 
             nodeTarget.Nodes.Insert(insertIndex, newNode);

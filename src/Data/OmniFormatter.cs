@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.IO;
+using IRConfigurator.Omni;
 
 namespace IRConfigurator.Data
 {

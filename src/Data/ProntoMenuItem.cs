@@ -12,6 +12,8 @@ namespace IRConfigurator.Data
     [Serializable]
     public class ProntoMenuItem: IRMenuItem
     {
+        public const byte NOIR = 0xFF;
+        public const int NUM_CODE = 4;
         byte seqIndex;
         byte[] irCodeIndex;
 

@@ -119,7 +119,7 @@ namespace IRConfigurator.Data
                 for (int i = 0; i < 4; i++)
                     item.IRCodeIndex[i] = Data[current * ENTRY_SIZE + 4 + i];
                 if (item.IRCodeIndex[0] != 0xff) //Ignore missing IR Code
-                    item.Flags |= (byte)MenuItemFlags.isKeyPress;
+                    item.Flags |= (byte)MenuItemFlag.LEARNT;
                 tmp.Add(item);
                 current = Data[current * ENTRY_SIZE + 3];
                 cnt++;

@@ -80,7 +80,8 @@ namespace IRConfigurator.Device
         RB_PRODID,
         RB_INVALID_SYSTEM,/* 36 - no compatible system detected */
         RB_NO_CONNECTION,
-        RB_INVALID_SIZE   /* 38 - service too big or too small */
+        RB_INVALID_SIZE,   /* 38 - service too big or too small */
+        RB_ERROR_NONE = RB_NONE
     }
 
     /// <summary>

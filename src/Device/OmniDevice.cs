@@ -282,9 +282,9 @@ namespace IRConfigurator.Device
 
                 uint totalSize;
                 if (menuStructure.SequenceMenu.DataLength > 0)
-                    totalSize = menuStructure.Size + menuStructure.SequenceMenu.Size + menuIndex.Size + menuText.Size + menuShortcut.Size;
+                    totalSize = (uint)(menuStructure.Size + menuStructure.SequenceMenu.Size + menuIndex.Size + menuText.Size + menuShortcut.Size);
                 else
-                    totalSize = menuStructure.Size + menuIndex.Size + menuText.Size + menuShortcut.Size;
+                    totalSize = (uint)(menuStructure.Size + menuIndex.Size + menuText.Size + menuShortcut.Size);
 
                 OnRWProgressed(new RWProgressEventArgs(DeviceRWStatus.RW_READY, totalSize));
                 OnStatusUpdate(new DeviceStatusArgs(DeviceStatus.WRITE_STRUCTURE));

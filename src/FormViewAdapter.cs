@@ -1473,7 +1473,7 @@ namespace IRConfigurator
                 // refresh its checked state and to detect an emptied macro.
                 TreeNode sourceParent = nodeSource.Parent;
                 nodeSource.Remove();
-                nodeTarget.Nodes.Insert(insertIndex, nodeSource);
+                nodeTarget.Nodes.Insert(Math.Min(insertIndex, nodeTarget.Nodes.Count), nodeSource);
 
                 if (nodeTarget != treeView1.Nodes[0])
                 {

@@ -36,7 +36,7 @@ namespace IRConfigurator.Data
             foreach (OmniMenuItem item1 in file.MenuList)
             {
                 item = new ProntoMenuItem(item1);
-                if (item.IsCompleted == true)
+                if (item.IsCompleted == true && item.ItemType == MenuItemType.ItemFunction)
                     item.ClearIRCode();
                 menuFile.MenuList.Add(item);
             }

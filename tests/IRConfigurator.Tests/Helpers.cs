@@ -68,15 +68,17 @@ namespace IRConfigurator.Tests
         }
 
         /// <summary>
-        /// Picks a file in an open or save dialog.
+        /// Types a file name into an open or save dialog and presses its button.
         /// </summary>
         public static Func<Form, DialogResult?> File(string path)
         {
             return f =>
             {
-                FileDialog dialog = (FileDialog)f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-                dialog.FileName = path;
-                return DialogResult.OK;
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                object dialog = f.GetType().GetField("owner", flags).GetValue(f);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
+                return f.DialogResult;
             };
         }
 
@@ -124,9 +126,20 @@ namespace IRConfigurator.Tests
         }
 
         public Form1 Form;
+        private Timer guard = new Timer { Interval = 20000 };
+        private List<Form> open = new List<Form>();
 
         public App(int versionIndex)
         {
+            // Closes a dialog that stays open over two ticks, which no test answers.
+            guard.Tick += delegate
+            {
+                List<Form> now = Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList();
+                foreach (Form f in now.Intersect(open))
+                    f.DialogResult = DialogResult.Cancel;
+                open = now;
+            };
+            guard.Start();
             Form = new Form1();
             Dialogs.Answer(() => Form.Show(), f =>
             {
@@ -186,6 +199,7 @@ namespace IRConfigurator.Tests
 
         public void Dispose()
         {
+            guard.Dispose();
             Dialogs.Answer(() => Form.Close(), Dialogs.Reply(DialogResult.No));
             Form.Dispose();
         }

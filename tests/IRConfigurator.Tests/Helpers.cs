@@ -87,7 +87,14 @@ namespace IRConfigurator.Tests
         /// </summary>
         public static Func<Form, DialogResult?> WhenDone()
         {
-            return f => f.Controls["buttonOK"].Text == "OK" ? DialogResult.OK : (DialogResult?)null;
+            return f =>
+            {
+                if (!(f is ProgressForm))
+                    f.DialogResult = DialogResult.OK;
+                else if (f.Controls["buttonOK"].Text == "OK")
+                    return DialogResult.OK;
+                return null;
+            };
         }
 
         private static string Describe(Form f)
@@ -126,6 +133,7 @@ namespace IRConfigurator.Tests
         }
 
         public Form1 Form;
+        public List<string> Started;
         private Timer guard = new Timer { Interval = 20000 };
         private List<Form> open = new List<Form>();
 
@@ -141,7 +149,7 @@ namespace IRConfigurator.Tests
             };
             guard.Start();
             Form = new Form1();
-            Dialogs.Answer(() => Form.Show(), f =>
+            Started = Dialogs.Answer(() => Form.Show(), f =>
             {
                 ((ComboBox)f.Controls["comboBoxSelectDevice"]).SelectedIndex = versionIndex;
                 return DialogResult.OK;
@@ -195,6 +203,14 @@ namespace IRConfigurator.Tests
                 System.Threading.Thread.Sleep(20);
             }
             Assert.True(until());
+        }
+
+        /// <summary>
+        /// Waits until the dongle has found the controllers and one is chosen.
+        /// </summary>
+        public void WaitConnected()
+        {
+            Dialogs.Answer(() => Pump(() => Field<ToolStripButton>("toolStripButtonUpload").Enabled));
         }
 
         public void Dispose()

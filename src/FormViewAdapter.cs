@@ -581,7 +581,11 @@ namespace IRConfigurator
             PrintPreviewDialog previewDialog = new PrintPreviewDialog();
             previewDialog.Document = printDocument1;
             printLine = 0;
+            // Mono's preview leaves its preview controller on the document; the next Print needs
+            // the one it had.
+            PrintController controller = printDocument1.PrintController;
             previewDialog.ShowDialog();
+            printDocument1.PrintController = controller;
         }
         #endregion
 

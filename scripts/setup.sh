@@ -11,7 +11,7 @@ for name in OmniIRDatabase ProntoIRDatabase; do
 done
 if ! pgrep -x cupsd >/dev/null; then
   cupsd
-  for i in $(seq 20); do lpstat -r >/dev/null 2>&1 && break; sleep 0.5; done
+  for i in $(seq 20); do lpstat -r 2>/dev/null | grep -q "is running" && break; sleep 0.5; done
 fi
 lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
 lpoptions -d PDF >/dev/null

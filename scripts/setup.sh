@@ -7,7 +7,7 @@ root=$(cd "$(dirname "$0")/.." && pwd)
 library="/usr/share/Sample Mobility Co/IR Configurator Standard"
 mkdir -p "$library"
 for name in OmniIRDatabase ProntoIRDatabase; do
-  [ -f "$library/$name.sdf" ] || sqlite3 "$library/$name.sdf" < "$root/data/$name.sql"
+  [ -f "$library/$name.sdf" ] || cat "$root/data/schema.sql" "$root/data/$name.sql" | sqlite3 "$library/$name.sdf"
 done
 if ! pgrep -x cupsd >/dev/null; then
   cupsd

@@ -247,8 +247,15 @@ namespace IRConfigurator
             {
                 formView.CloseFile();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A menu that could not be saved keeps the window open; with no formView (the
+                // start dialog was cancelled) there is nothing to keep.
+                if (formView != null)
+                {
+                    MessageBox.Show(ex.Message, TextManager.GetString("ID_ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    e.Cancel = true;
+                }
             }
         }
         #endregion
@@ -765,6 +772,7 @@ namespace IRConfigurator
             }
             AboutBox1 aboutBox = new AboutBox1(version);
             aboutBox.ShowDialog();
+            aboutBox.Dispose();
         }
 
         #endregion

@@ -272,7 +272,7 @@ namespace IRConfigurator
             if (fileDirty)
             {
                 // Cancel aborts the whole operation. Yes saves first, and if the user then cancels
-                // the save dialog, the menu is still discarded.
+                // the save dialog, the menu is kept.
                 DialogResult ret = MessageBox.Show(TextManager.GetString("ID_SAVE_TO") + " " + FileName + "?", msgTitle, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
                 if (ret == DialogResult.Cancel)
                 {
@@ -281,6 +281,10 @@ namespace IRConfigurator
                 if (ret == DialogResult.Yes)
                 {
                     SaveFile();
+                    if (fileDirty)
+                    {
+                        return;
+                    }
                 }
             }
 
@@ -311,6 +315,10 @@ namespace IRConfigurator
                 if (ret == DialogResult.Yes)
                 {
                     SaveFile();
+                    if (fileDirty)
+                    {
+                        return;
+                    }
                 }
             }
 
@@ -345,6 +353,10 @@ namespace IRConfigurator
                 if (ret == DialogResult.Yes)
                 {
                     SaveFile();
+                    if (fileDirty)
+                    {
+                        return;
+                    }
                 }
             }
 
@@ -364,6 +376,7 @@ namespace IRConfigurator
                 openDialog.Title = TextManager.GetString("ID_OPEN_TITLE");
 
                 DialogResult result = openDialog.ShowDialog();
+                openDialog.Dispose();
                 if (result == DialogResult.Cancel)
                 {
                     return;
@@ -449,6 +462,11 @@ namespace IRConfigurator
             {
                 OmniMenuNeedUpdate(this, null);
             }
+            // Positions past 255 do not fit the byte that holds a parent.
+            if (currentMenu.MenuListCount > 255)
+            {
+                throw new IRException(IR_ERROR.IR_ERROR_MENU_OVERFLOW);
+            }
 
             if (string.IsNullOrEmpty(currentFile))
             {
@@ -466,6 +484,7 @@ namespace IRConfigurator
                 saveDialog.Title = TextManager.GetString("ID_SAVE_TITLE");
 
                 DialogResult result = saveDialog.ShowDialog();
+                saveDialog.Dispose();
                 if (result == DialogResult.Cancel)
                 {
                     return;
@@ -496,6 +515,10 @@ namespace IRConfigurator
             {
                 OmniMenuNeedUpdate(this, null);
             }
+            if (currentMenu.MenuListCount > 255)
+            {
+                throw new IRException(IR_ERROR.IR_ERROR_MENU_OVERFLOW);
+            }
 
             SaveFileDialog saveDialog = new SaveFileDialog();
             if (currentVersion == IRMENU_VERSION.IRMENU_VERSION_4)
@@ -511,6 +534,7 @@ namespace IRConfigurator
             saveDialog.Title = TextManager.GetString("ID_SAVE_TITLE");
 
             DialogResult result = saveDialog.ShowDialog();
+            saveDialog.Dispose();
             if (result == DialogResult.Cancel)
             {
                 return;
@@ -553,6 +577,7 @@ namespace IRConfigurator
             PageSetupDialog setupDialog = new PageSetupDialog();
             setupDialog.Document = printDocument1;
             setupDialog.ShowDialog();
+            setupDialog.Dispose();
         }
 
         public void PrintFile()
@@ -569,6 +594,7 @@ namespace IRConfigurator
                 printLine = 0;
                 printDocument1.Print();
             }
+            printDialog.Dispose();
         }
 
         public void PrintPreview()
@@ -585,6 +611,7 @@ namespace IRConfigurator
             // the one it had.
             PrintController controller = printDocument1.PrintController;
             previewDialog.ShowDialog();
+            previewDialog.Dispose();
             printDocument1.PrintController = controller;
         }
         #endregion
@@ -607,8 +634,8 @@ namespace IRConfigurator
         }
 
         /// <summary>
-        /// Called once per printed page. printLine carries the next item across calls, so it must
-        /// be reset to 0 before each print or preview run.
+        /// Called once per printed page. printLine carries the next item across calls and goes back
+        /// to 0 after the last page, so a print from the preview window starts at the top again.
         /// </summary>
         private void printDocument1_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
@@ -670,9 +697,11 @@ namespace IRConfigurator
             else
             {
                 e.HasMorePages = false;
+                printLine = 0;
             }
 
             printFontBoldLargeFont.Dispose();
+            printFontBoldUnderlinedFont.Dispose();
             printFontRegularFont.Dispose();
             printFontSmallFont.Dispose();
             printBrush.Dispose();
@@ -783,15 +812,16 @@ namespace IRConfigurator
                     {
                         if (item.ItemType == MenuItemType.ItemFunction)
                         {
-                            // Moves a function from 8 to 10, the shortcut form. The % 5 checks
-                            // elsewhere depend on this +2 step: 8 % 5 = 3 becomes 10 % 5 = 0.
-                            newNode.ImageIndex += 2;
+                            // Moves a function from 8 to 10, the shortcut form, once however
+                            // many slots hold it. The % 5 checks elsewhere depend on this step:
+                            // 8 % 5 = 3 becomes 10 % 5 = 0.
+                            newNode.ImageIndex = 10;
                         }
                         else if (item.ItemType == MenuItemType.ItemMacro)
                         {
                             // Moves a macro from 7 to 9, the shortcut form (7 % 5 = 2, and 9 % 5 =
                             // 4). Categories are never marked, so their image stays at 6.
-                            newNode.ImageIndex += 2;
+                            newNode.ImageIndex = 9;
                         }
                         newNode.SelectedImageIndex = newNode.ImageIndex;
 
@@ -1419,11 +1449,14 @@ namespace IRConfigurator
             {
                 foreach (ListViewItem lvi in listView1.Items)
                 {
-                    // Only slots bound to this exact node are updated. Shortcuts bound to its
-                    // descendants keep their old path text.
-                    if (lvi.Tag == node)
+                    // Slots bound to this node or to one of its descendants are updated.
+                    for (TreeNode bound = lvi.Tag as TreeNode; bound != null; bound = bound.Parent)
                     {
-                        lvi.SubItems[1].Text = lvi.SubItems[1].Text.Replace(oldName, name);
+                        if (bound == node)
+                        {
+                            lvi.SubItems[1].Text = lvi.SubItems[1].Text.Replace(oldName, name);
+                            break;
+                        }
                     }
                 }
                 fileDirty = true;
@@ -1471,11 +1504,25 @@ namespace IRConfigurator
                     insertIndex = nodeTarget.Nodes.Count;
                 }
 
+                // Dropping into one's own subtree would insert a node into itself, so the move is
+                // abandoned.
+                for (TreeNode node = nodeTarget; node != null; node = node.Parent)
+                {
+                    if (node == nodeSource)
+                    {
+                        return;
+                    }
+                }
 
                 treeView1.BeginUpdate();
                 // The source parent is captured before Remove, because it is needed afterwards to
                 // refresh its checked state and to detect an emptied macro.
                 TreeNode sourceParent = nodeSource.Parent;
+                // A source before the target in the same parent shifts the target up by one.
+                if (sourceParent == nodeTarget && nodeSource.Index < insertIndex)
+                {
+                    insertIndex--;
+                }
                 nodeSource.Remove();
                 nodeTarget.Nodes.Insert(Math.Min(insertIndex, nodeTarget.Nodes.Count), nodeSource);
 
@@ -1671,7 +1718,9 @@ namespace IRConfigurator
         {
             ProgressForm progressForm = new ProgressForm(currentDevice, true);
 
-            if (progressForm.ShowDialog() == DialogResult.OK)
+            DialogResult read = progressForm.ShowDialog();
+            progressForm.Dispose();
+            if (read == DialogResult.OK)
             {
                 if (OmniViewNeedUpdate != null)
                 {
@@ -1709,6 +1758,7 @@ namespace IRConfigurator
             }
             ProgressForm progressForm = new ProgressForm(currentDevice, false);
             progressForm.ShowDialog();
+            progressForm.Dispose();
         }
 
         /// <summary>
@@ -1926,6 +1976,7 @@ namespace IRConfigurator
         {
             MyDatabaseForm databaseForm = new MyDatabaseForm(mylib, treeView1);
             databaseForm.ShowDialog();
+            databaseForm.Dispose();
         }
 
         #endregion
@@ -1959,7 +2010,8 @@ namespace IRConfigurator
             if (treeView1.SelectedNode != null)
             {
                 IRMenuItem item = treeView1.SelectedNode.Tag as IRMenuItem;
-                if (item.ItemType == MenuItemType.ItemFunction || item.ItemType == MenuItemType.ItemMacro)
+                // The root has no item and cannot be bound.
+                if (item != null && (item.ItemType == MenuItemType.ItemFunction || item.ItemType == MenuItemType.ItemMacro))
                 {
                     TreeNode workingNode;
                     if (item.ItemType == MenuItemType.ItemFunction)

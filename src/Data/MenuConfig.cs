@@ -64,7 +64,8 @@ namespace IRConfigurator.Data
         {
             T item = menuFile.MenuList[index];
             int level = 0;
-            while (item.Parent != 0)
+            // Parent 0 is the top level and 255 no parent yet; both end the walk.
+            while (item.Parent != 0 && item.Parent != 255)
             {
                 level++;
                 item = menuFile.MenuList[item.Parent - 1];
@@ -76,7 +77,7 @@ namespace IRConfigurator.Data
         {
             IRMenuItem item2 = item as IRMenuItem;
             int level = 0;
-            while (item2.Parent != 0)
+            while (item2.Parent != 0 && item2.Parent != 255)
             {
                 level++;
                 item2 = menuFile.MenuList[item2.Parent - 1];

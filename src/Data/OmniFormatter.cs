@@ -156,7 +156,10 @@ namespace IRConfigurator.Data
                         buffer = new byte[length];
                         for (int i = 0; i < length; i ++ )
                         {
-                            buffer[i] = (byte)stream.ReadByte();
+                            readByte = stream.ReadByte();
+                            if (readByte == -1)
+                                throw new EndOfStreamException();
+                            buffer[i] = (byte)readByte;
                         }
 
                         item.Name = System.Text.Encoding.ASCII.GetString(buffer);
@@ -182,8 +185,11 @@ namespace IRConfigurator.Data
 
                         if((item.Flags & 0x80) > 0)
                         {
+                            // A visible record with parent 255 carries no code.
                             if(item.Parent != 255)
                                 fileID = DAT_FILE_ID.DAT_IRCODE;
+                            else
+                                fileID = DAT_FILE_ID.DAT_FLAG;
                         }
                         else
                         {

@@ -52,6 +52,7 @@ namespace IRConfigurator.Data
                     try
                     {
                         BinaryFormatter formatter = new BinaryFormatter();
+                        formatter.Binder = new MenuFileBinder();
                         menuFile = (MenuFile<OmniMenuItem>)formatter.Deserialize(s);
 
                     }
@@ -81,10 +82,11 @@ namespace IRConfigurator.Data
             Stream s = null;
             try
             {
-                s = File.Open(FileName, FileMode.Create);
-
-                if (FileName.EndsWith(".RnIR2"))
+                // The file is opened only once its extension is accepted, so a refused name
+                // leaves an existing file as it was.
+                if (FileName.ToUpper().EndsWith(".RNIR2"))
                 {
+                    s = File.Open(FileName, FileMode.Create);
                     BinaryFormatter formatter = new BinaryFormatter();
                     
                     formatter.Serialize(s, menuFile);

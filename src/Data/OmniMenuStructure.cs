@@ -126,6 +126,10 @@ namespace IRConfigurator.Data
                         // many sequence items come before this macro's own.
                         item.Flags |= 0x20;
                         item.OpCodeIndex = (byte)seqItems.Count;
+                        // A macro with no visible step after it links no sequence: 0xFF ends a
+                        // chain at once.
+                        if (!mlist.Skip(i + 1).TakeWhile(s => s.ItemType == MenuItemType.ItemFunction && s.TextIndex == 0xff).Any(s => s.Visible))
+                            item.OpCodeIndex = 0xFF;
                     }
                     else
                     {

@@ -79,6 +79,8 @@ namespace IRConfigurator.Data
         public byte AddSequence(List<OmniMenuItem> seqList)
         {
             byte newIndex = getNextFreeEntry(0);
+            if (newIndex == END_ENTRY)
+                throw new IRException(IR_ERROR.ERROR_DATASTORE_SIZE);
             byte currentIndex = newIndex;
             byte nextIndex = END_ENTRY;
 
@@ -91,7 +93,8 @@ namespace IRConfigurator.Data
                 {
                     currentIndex = nextIndex;
                 }
-                else if (currentIndex != newIndex)
+                // Past the first item, no free entry left means the table is full.
+                else if (item != seqList[0])
                 {
                     throw new IRException(IR_ERROR.ERROR_DATASTORE_SIZE);
                 }
@@ -101,6 +104,9 @@ namespace IRConfigurator.Data
                 this.Data[currentIndex * ENTRY_SIZE + 1] = item.Parent;
 
                 byte[] bytes = Encoding.ASCII.GetBytes(item.Name);
+                // One length byte holds at most 255, so a longer name is cut there.
+                if (bytes.Length > 255)
+                    Array.Resize(ref bytes, 255);
                 // Each name takes a length byte plus its ASCII bytes, so the text area must hold
                 // totalTextSize + 1 + length.
                 if ((totalTextSize + 1 + bytes.Length) > TEXT_AREA_SIZE)
@@ -113,8 +119,6 @@ namespace IRConfigurator.Data
                 totalTextSize++;
 
                 Array.Copy(bytes, 0, this.Data, TextOffset + totalTextSize, bytes.Length);
-                // The cast to byte keeps names under 256 bytes from overflowing the length byte's
-                // meaning.
                 totalTextSize += (byte)bytes.Length;
 
                 this.Data[currentIndex * ENTRY_SIZE + 4] = item.OpCodeIndex;

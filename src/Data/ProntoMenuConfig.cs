@@ -70,6 +70,7 @@ namespace IRConfigurator.Data
                     try
                     {
                         BinaryFormatter formatter = new BinaryFormatter();
+                        formatter.Binder = new MenuFileBinder();
                         MenuFile<OmniMenuItem> file =
                             (MenuFile<OmniMenuItem>)formatter.Deserialize(fs);
                         Convert(file);
@@ -84,6 +85,7 @@ namespace IRConfigurator.Data
                     try
                     {
                         BinaryFormatter formatter = new BinaryFormatter();
+                        formatter.Binder = new MenuFileBinder();
                         menuFile = (MenuFile<ProntoMenuItem>)formatter.Deserialize(fs);
                     }
                     catch (Exception)
@@ -111,9 +113,11 @@ namespace IRConfigurator.Data
             Stream stream = null;
             try
             {
-                stream = File.Open(FileName, FileMode.Create);
+                // Opened only once the extension is accepted, so a refused name leaves an
+                // existing file as it was.
                 if (FileName.ToUpper().EndsWith(".RNIR3"))
                 {
+                    stream = File.Open(FileName, FileMode.Create);
                     BinaryFormatter formatter = new BinaryFormatter();
                     formatter.Serialize(stream, menuFile);
                 }

@@ -138,8 +138,8 @@ namespace IRConfigurator.Data
         {
             irCode1.Clear();
             irCode2.Clear();
-            // Clears every flag bit, not only the ones AddIRCode sets.
-            flags=0;
+            // Clears only the bits AddIRCode sets (0x20 and 0x08); type and visibility stay.
+            flags &= 0xD7;
 
         }
 

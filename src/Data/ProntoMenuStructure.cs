@@ -123,6 +123,10 @@ namespace IRConfigurator.Data
                     {
                         item.Flags |= 0x20;
                         item.SeqIndex = (byte)seqItems.Count;
+                        // A macro with no visible step after it links no sequence: 0xff ends a
+                        // chain at once.
+                        if (!mlist.Skip(i + 1).TakeWhile(s => s.ItemType == MenuItemType.ItemFunction && s.Parent != item.Parent).Any(s => s.Visible))
+                            item.SeqIndex = 0xff;
                         pitem = item;
                     }
                     else

@@ -72,6 +72,8 @@ namespace IRConfigurator.Data
         public byte AddSequence(List<ProntoMenuItem> seqList)
         {
             byte head = getNextFreeEntry(0);
+            if (head == END_ENTRY)
+                throw new IRException(IR_ERROR.IR_ERROR_IR_MENU_FULL);
             byte last = head;
             byte next = END_ENTRY;
             foreach (ProntoMenuItem item in seqList)
@@ -81,7 +83,8 @@ namespace IRConfigurator.Data
                 {
                     last = next;
                 }
-                else if (last != head)
+                // Past the first item, no free entry left means the menu is full.
+                else if (item != seqList[0])
                 {
                     throw new IRException(IR_ERROR.IR_ERROR_IR_MENU_FULL);
                 }

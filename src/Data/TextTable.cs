@@ -16,7 +16,7 @@ namespace IRConfigurator.Data
             TOTAL_LENGTH_LO = 1; 
         }
 
-        public int MaxCount
+        public virtual int MaxCount
         {
             get { return Size - Offset - 2; }
         }
@@ -82,6 +82,14 @@ namespace IRConfigurator.Data
         {
             TOTAL_LENGTH_HI = _size - 4;
             TOTAL_LENGTH_LO = _size - 3;
+        }
+
+        /// <summary>
+        /// The two length bytes sit before the checksum here, so the text ends before them.
+        /// </summary>
+        public override int MaxCount
+        {
+            get { return Size - Offset - 4; }
         }
     }
 }

@@ -30,6 +30,9 @@ namespace IRConfigurator.Device
                 if (error == RB_ERROR.RB_NONE)
                     break;
             } while (retryCount-- > 0);
+            // A node that never answered has no serial number to decode.
+            if (error != RB_ERROR.RB_NONE)
+                return String.Empty;
 
             byte[] odi = BitConverter.GetBytes(dime);
 

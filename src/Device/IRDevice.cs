@@ -134,17 +134,19 @@ namespace IRConfigurator.Device
                 // enters the lock.
                 if (value != Busy)
                 {
+                    if (value)
+                    {
+                        // The monitor is stopped before the lock is taken, since its last cycle
+                        // may need the lock (Disconnect calls Close, which reads Busy). Join
+                        // waits up to one monitor cycle (about 500 ms) and blocks the caller for
+                        // that long.
+                        stopMonitor = true;
+                        connMonitor.Join();
+                    }
                     lock (mutex)
                     {
                         busy = value;
-                        if (busy)
-                        {
-                            stopMonitor = true;
-                            // Join waits up to one monitor cycle (about 500 ms) and blocks the
-                            // caller for that long.
-                            connMonitor.Join();
-                        }
-                        else
+                        if (!busy)
                         {
                             stopMonitor = false;
                             connMonitor = new Thread(this.CheckRBConnection);

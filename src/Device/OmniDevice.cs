@@ -230,6 +230,9 @@ namespace IRConfigurator.Device
             }
             catch (IRException ex)
             {
+                // A failed read ends the access session that READ_BEGIN opened.
+                if (currentVersion > IRMENU_VERSION.IRMENU_VERSION_2)
+                    DeviceDriver.ParamWrite(NodeID, ACCESS_FINISHED, 0);
                 OnRWProgressed(new RWProgressEventArgs(DeviceRWStatus.RW_ERROR, 0));
                 throw ex;
             }
@@ -256,6 +259,7 @@ namespace IRConfigurator.Device
                 throw new IRException(IR_ERROR.IR_ERROR_DEVICE_BUSY);
 
             config.Init();
+            bool writeBegun = false;
             try
             {
                 Busy = true;
@@ -290,6 +294,7 @@ namespace IRConfigurator.Device
                 OnStatusUpdate(new DeviceStatusArgs(DeviceStatus.WRITE_STRUCTURE));
                 if (currentVersion > IRMENU_VERSION.IRMENU_VERSION_2)
                     DeviceDriver.ParamWrite(NodeID, WRITE_BEGIN, 0);
+                writeBegun = true;
                 Write(menuStructure, menuStructure.Size);
                 if (menuStructure.SequenceMenu.DataLength > 0)
                 {
@@ -314,6 +319,9 @@ namespace IRConfigurator.Device
             }
             catch (IRException ex)
             {
+                // A write that has begun is ended, so the device does not stay in it.
+                if (writeBegun)
+                    DeviceDriver.ParamWrite(NodeID, ACCESS_FINISHED, 0);
                 OnRWProgressed(new RWProgressEventArgs(DeviceRWStatus.RW_ERROR, 0));
                 throw ex;
             }

@@ -253,8 +253,8 @@ namespace IRConfigurator.Device
                     }
                 }
 
-                // Tells the device the access session opened by READ_BEGIN has ended; this is
-                // skipped when a read throws.
+                // Tells the device the access session opened by READ_BEGIN has ended; a read
+                // that throws ends it below.
                 DeviceDriver.ParamWrite(NodeID, ACCESS_FINISHED, 0);
 
 
@@ -263,6 +263,7 @@ namespace IRConfigurator.Device
             }
             catch (IRException ex)
             {
+                DeviceDriver.ParamWrite(NodeID, ACCESS_FINISHED, 0);
                 OnRWProgressed(new RWProgressEventArgs(DeviceRWStatus.RW_ERROR, 0));
                 throw ex;
             }
@@ -298,7 +299,7 @@ namespace IRConfigurator.Device
             // config.Init runs before the tables load from NameList, IRCodeList and MenuList.
             config.Init();
 
-
+            bool writeBegun = false;
             try
             {
                 Busy = true;
@@ -327,6 +328,7 @@ namespace IRConfigurator.Device
 
                 // Starts the write session that ACCESS_FINISHED ends below.
                 DeviceDriver.ParamWrite(NodeID, 0xFF010F, 0);//send write begin to device;
+                writeBegun = true;
 
                 Write(menuStructure, menuStructure.Size);
                 // The sequence menu is written only when it has content.
@@ -356,6 +358,9 @@ namespace IRConfigurator.Device
             }
             catch (IRException ex)
             {
+                // A write session that was begun is ended, so the device does not stay in it.
+                if (writeBegun)
+                    DeviceDriver.ParamWrite(NodeID, ACCESS_FINISHED, 0);
                 OnRWProgressed(new RWProgressEventArgs(DeviceRWStatus.RW_ERROR, 0));
                 throw ex;
             }

@@ -77,9 +77,8 @@ namespace IRConfigurator.Omni
         public override void ClearIRCode()
         {
             irCode.Clear();
-            // Resets all flags, including type and visibility bits, not just the completed and
-            // library bits.
-            this.flags = 0;
+            // Only the completed (0x20) and library (0x08) bits go; type and visibility stay.
+            this.flags &= 0xD7;
         }
 
         //serialization interface functions

@@ -8,9 +8,8 @@ namespace OmniDatabase
     {
         public static String GetCurrentDirectory()
         {
-            // CodeBase is a URI, so the returned directory keeps its URI form rather than a plain
-            // file path.
-            String location = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            // CodeBase is a URI; its local path is the file's own path.
+            String location = new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath;
             String Dir = System.IO.Path.GetDirectoryName(location);
             return Dir;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using IRConfigurator.Data;
 using IRConfigurator.Device;
@@ -105,6 +106,74 @@ namespace IRConfigurator.Tests
                 });
                 Assert.Equal(IRException.GetDescription(IR_ERROR.IR_USERABORT), said[1]);
             }
+        }
+
+        /// <summary>
+        /// A controller whose Close, when the monitor finds its node gone, lingers long enough for
+        /// a transfer to start meanwhile.
+        /// </summary>
+        private class LingeringDevice : ProntoDevice
+        {
+            public ManualResetEvent Closing = new ManualResetEvent(false);
+            public LingeringDevice() : base(new ProntoMenuConfig()) { }
+            public override void Close()
+            {
+                Closing.Set();
+                Thread.Sleep(300);
+                base.Close();
+            }
+        }
+
+        [Fact]
+        public void ATransferStartingWhileTheControllerIsLostDoesNotHang()
+        {
+            LingeringDevice device = new LingeringDevice();
+            App.Pump(() => device.IsConnected);
+            device.NodeID = 1;
+            device.Open();
+            device.NodeID = 9;
+            Assert.True(device.Closing.WaitOne(10000));
+            Thread read = new Thread(() => { try { device.ReadConfig(); } catch (Exception) { } }) { IsBackground = true };
+            read.Start();
+            Assert.True(read.Join(5000));
+        }
+
+        private static List<string> Names<T>(List<T> items) where T : IRMenuItem
+        {
+            return items.Select(i => i.Name).ToList();
+        }
+
+        [Fact]
+        public void AMacroWithoutStepsLinksNoSequenceAndFullTablesAreRefused()
+        {
+            OmniMenuStructure omni = new OmniMenuStructure(0, 0, 64, 4, 10);
+            omni.Load(new List<OmniMenuItem> {
+                new OmniMenuItem(MenuItemType.ItemMacro, "A") { Visible = true, Parent = 0, TextIndex = 0 },
+                new OmniMenuItem(MenuItemType.ItemMacro, "B") { Visible = true, Parent = 0, TextIndex = 1 },
+                new OmniMenuItem(MenuItemType.ItemFunction, "b1") { Visible = true, Parent = 2, TextIndex = 0xff } });
+            Assert.Equal(new[] { null, null, "b1" }, Names(omni.GetMenuList()));
+            ProntoMenuStructure pronto = new ProntoMenuStructure(0, 0, 68, 80);
+            pronto.Load(new List<ProntoMenuItem> {
+                new ProntoMenuItem(MenuItemType.ItemMacro, "A") { Visible = true, Parent = 0 },
+                new ProntoMenuItem(MenuItemType.ItemMacro, "B") { Visible = true, Parent = 0 },
+                new ProntoMenuItem(MenuItemType.ItemFunction, "b1") { Visible = true, Parent = 2 } });
+            Assert.Equal(3, pronto.GetMenuList().Count);
+
+            // two entries: the second sequence finds one free entry for two steps, the third none
+            OmniSequenceMenu omniSteps = new OmniSequenceMenu(0, 2);
+            ProntoSequenceMenu prontoSteps = new ProntoSequenceMenu(0, 16);
+            Func<OmniMenuItem> omniStep = () => new OmniMenuItem(MenuItemType.ItemFunction, "s") { Visible = true };
+            Func<ProntoMenuItem> prontoStep = () => new ProntoMenuItem(MenuItemType.ItemFunction, "s") { Visible = true };
+            omniSteps.ClearContent();
+            omniSteps.AddSequence(new List<OmniMenuItem> { omniStep() });
+            prontoSteps.AddSequence(new List<ProntoMenuItem> { prontoStep() });
+            Assert.Throws<IRException>(() => omniSteps.AddSequence(new List<OmniMenuItem> { omniStep(), omniStep() }));
+            Assert.Throws<IRException>(() => prontoSteps.AddSequence(new List<ProntoMenuItem> { prontoStep(), prontoStep() }));
+            Assert.Throws<IRException>(() => omniSteps.AddSequence(new List<OmniMenuItem> { omniStep() }));
+            Assert.Throws<IRException>(() => prontoSteps.AddSequence(new List<ProntoMenuItem> { prontoStep() }));
+
+            // the text ends before the two length bytes that precede the checksum
+            Assert.Throws<IRException>(() => new ProntoTextTable(0, 16).Load(new List<string> { "abcdefghijklm" }));
         }
 
         [Fact]

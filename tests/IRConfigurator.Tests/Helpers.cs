@@ -76,6 +76,9 @@ namespace IRConfigurator.Tests
             {
                 BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
                 object dialog = f.GetType().GetField("owner", flags).GetValue(f);
+                // an existing file is replaced, as a Yes to the overwrite question does
+                if (dialog is SaveFileDialog)
+                    ((SaveFileDialog)dialog).OverwritePrompt = false;
                 ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
                 ((Button)typeof(FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
                 return f.DialogResult;

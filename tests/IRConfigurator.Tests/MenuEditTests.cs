@@ -102,6 +102,10 @@ namespace IRConfigurator.Tests
                 Assert.Equal("Standby", Item(power).Name);
                 Assert.Equal("Standby", power.Text);
                 Assert.Equal("TV > Standby", app.Shortcuts.Items[2].SubItems[1].Text);
+                // the root cannot be bound
+                app.Menu.SelectedNode = app.Menu.Nodes[0];
+                app.View.shortcut_add(app.Menu, app.Shortcuts, 4);
+                Assert.Null(app.Shortcuts.Items[4].Tag);
             }
         }
 
@@ -112,11 +116,13 @@ namespace IRConfigurator.Tests
             {
                 TreeNode power = app.Menu.Nodes[0].Nodes[0].Nodes[0];
                 ((OmniMenuItem)power.Tag).AddIRCode(new byte[] { 1, 2, 3 }, false);
-                power.Checked = true;
+                Item(power).Visible = power.Checked = true;
                 app.Menu.SelectedNode = power;
                 app.Click("Clear_Click");
                 Assert.False(power.Checked);
                 Assert.False(Item(power).IsCompleted);
+                // only the code goes: type and visibility stay
+                Assert.True(Item(power).Visible);
                 Assert.Empty(((OmniMenuItem)power.Tag).GetIRCode());
             }
         }
@@ -147,6 +153,11 @@ namespace IRConfigurator.Tests
                 TreeNode stop = App.Node(app.Menu, root.Text, "DVD", "Stop");
                 app.View.move(play, stop, app.Menu, app.Shortcuts);
                 Assert.Equal(new[] { "Power", "Play", "Stop" }, dvd.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                // a category dropped into its own subtree stays where it is
+                app.View.move(dvd, tv, app.Menu, app.Shortcuts);
+                app.View.move(tv, dvd, app.Menu, app.Shortcuts);
+                Assert.Same(root, tv.Parent);
+                Assert.Same(tv, dvd.Parent);
             }
         }
     }

@@ -23,6 +23,7 @@ namespace IRConfigurator.Tests
                     Assert.IsType(index == 0 ? typeof(ProntoMenuItem) : typeof(OmniMenuItem), app.Menu.Nodes[0].Nodes[0].Tag);
                 }
             }
+            Assert.True(File.Exists(OmniDatabase.IOHelper.GetCurrentDirectory("IRConfigurator.exe")));
             Form1 form = new Form1();
             Dialogs.Answer(() => form.Show(), Dialogs.Reply(DialogResult.Cancel));
             Assert.False(form.Visible);
@@ -55,6 +56,20 @@ namespace IRConfigurator.Tests
             var said = app.Click("Exit_Click", Dialogs.Reply(DialogResult.No));
             Assert.StartsWith(TextManager.GetString("ID_SAVE_TO"), said.Single());
             Assert.False(app.Form.Visible);
+
+            // a menu that cannot be saved keeps the window open, with the error shown
+            string gone = Path.Combine(App.Temp, "gone");
+            Directory.CreateDirectory(gone);
+            using (App kept = new App(0))
+            {
+                kept.Click("SaveAsFile_Click", Dialogs.File(Path.Combine(gone, "kept.RnIR3")));
+                Directory.Delete(gone, true);
+                kept.Menu.SelectedNode = kept.Menu.Nodes[0].Nodes[0];
+                kept.Click("Duplicate_Click");
+                said = kept.Click("Exit_Click", Dialogs.Reply(DialogResult.Yes), Dialogs.Reply(DialogResult.OK));
+                Assert.Equal(2, said.Count);
+                Assert.True(kept.Form.Visible);
+            }
         }
     }
 }

@@ -20,12 +20,12 @@ namespace IRConfigurator
         /// True when the user menu selection is a function. LibCopy is enabled only while both
         /// flags hold, and each flag is updated from a different tree.
         /// </summary>
-        private bool libCopyEnabled1;
+        private bool menuFunctionSelected;
         /// <summary>
         /// True when the library selection has Tag 3. It is reset on every library selection
         /// change.
         /// </summary>
-        private bool libCopyEnabled2;
+        private bool libFunctionSelected;
 
         public Form1()
         {
@@ -73,7 +73,7 @@ namespace IRConfigurator
                 toolStripButtonUserClear.Enabled = false;
                 toolStripButtonAddShortcut.Enabled = false;
                 toolStripButtonLibCopy.Enabled = false;
-                this.libCopyEnabled1 = false;
+                this.menuFunctionSelected = false;
             }
             else if (treeView1.SelectedNode == treeView1.Nodes[0])
             {
@@ -90,7 +90,7 @@ namespace IRConfigurator
                 toolStripButtonUserClear.Enabled = false;
                 toolStripButtonAddShortcut.Enabled = false;
                 toolStripButtonLibCopy.Enabled = false;
-                this.libCopyEnabled1 = false;
+                this.menuFunctionSelected = false;
             }
             else
             {
@@ -143,14 +143,14 @@ namespace IRConfigurator
 
                 if (item.ItemType == MenuItemType.ItemFunction)
                 {
-                    this.libCopyEnabled1 = true;
+                    this.menuFunctionSelected = true;
                 }
                 else
                 {
-                    this.libCopyEnabled1 = false;
+                    this.menuFunctionSelected = false;
                 }
                 // Both flags are needed, so this line is repeated in treeViewLib_AfterSelect.
-                toolStripButtonLibCopy.Enabled = this.libCopyEnabled1 && this.libCopyEnabled2;
+                toolStripButtonLibCopy.Enabled = this.menuFunctionSelected && this.libFunctionSelected;
             }
 
             // Delete-shortcut is enabled as soon as any list row holds a node link, whatever is
@@ -472,7 +472,7 @@ namespace IRConfigurator
             TreeView tv = sender as TreeView;
             // Also called with null arguments when the tab changes. A non-null Tag here is read as
             // an int.
-            this.libCopyEnabled2 = false;
+            this.libFunctionSelected = false;
             if (tv.SelectedNode == null)
             {
                 toolStripButtonLibExport.Enabled = false;
@@ -490,11 +490,11 @@ namespace IRConfigurator
                     // 3.
                     if ((int)tv.SelectedNode.Tag == 3)
                     {
-                        this.libCopyEnabled2 = true;
+                        this.libFunctionSelected = true;
                     }
                 }
             }
-            toolStripButtonLibCopy.Enabled = this.libCopyEnabled1 && this.libCopyEnabled2;
+            toolStripButtonLibCopy.Enabled = this.menuFunctionSelected && this.libFunctionSelected;
         }
 
         private void treeViewLib_AfterExpand(object sender, TreeViewEventArgs e)
@@ -1043,9 +1043,9 @@ namespace IRConfigurator
                         // Set parent check status
                         bool isVisible = false;
                         // A parent stays visible while any of its children is still checked.
-                        foreach (TreeNode allNodes in e.Node.Parent.Nodes)
+                        foreach (TreeNode node in e.Node.Parent.Nodes)
                         {
-                            if (allNodes.Checked)
+                            if (node.Checked)
                             {
                                 isVisible = true;
                                 break;

@@ -755,11 +755,11 @@ namespace IRConfigurator
             // Maps a 1-based list position to the tree node created for it. Only items flagged as
             // possible containers are recorded, so an item whose Parent points to a position that
             // is not recorded here makes the lookup throw.
-            Dictionary<int, TreeNode> tempDict = new Dictionary<int, TreeNode>();
+            Dictionary<int, TreeNode> containerNodes = new Dictionary<int, TreeNode>();
             // Tracks the 1-based position of the current item. It is incremented for every item,
             // whether or not the item was stored, so it stays aligned with the Parent values
             // written by ReadTreeNode.
-            int d_count = 1;
+            int position = 1;
 
             foreach (IRMenuItem item in currentMenu.GetMenuList<IRMenuItem>())
             {
@@ -789,14 +789,14 @@ namespace IRConfigurator
                 }
                 else
                 {
-                    tempDict[(int)item.Parent].Nodes.Add(newNode);
+                    containerNodes[(int)item.Parent].Nodes.Add(newNode);
                 }
 
                 // Items with either bit of 0x50 set are registered as parents, so that later items
                 // can attach under them.
                 if ((item.Flags & 0x50) > 0)
                 {
-                    tempDict.Add(d_count, newNode);
+                    containerNodes.Add(position, newNode);
                 }
 
                 if (item.ItemType == MenuItemType.ItemFunction)
@@ -831,7 +831,7 @@ namespace IRConfigurator
                     }                    
                 }
 
-                d_count++;
+                position++;
             }
 
             treeView1.Nodes[0].Expand();
@@ -1776,20 +1776,20 @@ namespace IRConfigurator
             if ((int)nodeSource.Tag != 3)
                 return;
 
-            bool off_air = true;
+            bool inLibrary = true;
 
             DBCache sourceCache;
-            // Codes from the code library are passed with off_air true, and codes from the user's
+            // Codes from the code library are passed with inLibrary true, and codes from the user's
             // own library with false.
             if(nodeSource.TreeView == treeView2)
             {
                 sourceCache = adaptor.LocalDB;
-                off_air = true;
+                inLibrary = true;
             }
             else 
             {
                 sourceCache = mylib.LocalDB;
-                off_air = false;
+                inLibrary = false;
             }
 
             IRMenuItem menuItem = nodeTarget.Tag as IRMenuItem;
@@ -1804,16 +1804,16 @@ namespace IRConfigurator
             {
                 if (irCodes[1] != null)
                 {
-                    ((ProntoMenuItem)menuItem).AddIRCode(irCodes[0].Data, irCodes[1].Data, off_air);
+                    ((ProntoMenuItem)menuItem).AddIRCode(irCodes[0].Data, irCodes[1].Data, inLibrary);
                 }
                 else
                 {
-                    ((ProntoMenuItem)menuItem).AddIRCode(irCodes[0].Data, null, off_air);
+                    ((ProntoMenuItem)menuItem).AddIRCode(irCodes[0].Data, null, inLibrary);
                 }
             }
             else
             {
-                ((OmniMenuItem)menuItem).AddIRCode(irCodes[0].Data, off_air);
+                ((OmniMenuItem)menuItem).AddIRCode(irCodes[0].Data, inLibrary);
             }
             // Visibility and the check mark follow IsCompleted, so an item shows as done only once
             // its code data is complete.
@@ -1843,17 +1843,17 @@ namespace IRConfigurator
                 return;
             }
 
-            bool off_air = true;
+            bool inLibrary = true;
             DBCache sourceCache;
             if(nodeSource.TreeView == treeView2)
             {
                 sourceCache = adaptor.LocalDB;
-                off_air = true;
+                inLibrary = true;
             }
             else 
             {
                 sourceCache = mylib.LocalDB;
-                off_air = false;
+                inLibrary = false;
             }
 
             // The clone keeps the library Name values, which carry the IDs used below to fetch
@@ -1905,18 +1905,18 @@ namespace IRConfigurator
                         item = new ProntoMenuItem(MenuItemType.ItemFunction, node.Text);
                         if (irCodes[1] != null)
                         {
-                            ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, irCodes[1].Data, off_air);
+                            ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, irCodes[1].Data, inLibrary);
                         }
                         else
                         {
-                            ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, null, off_air);
+                            ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, null, inLibrary);
                         }
 
                     }
                     else
                     {
                         item = new OmniMenuItem(MenuItemType.ItemFunction, node.Text);
-                        ((OmniMenuItem)item).AddIRCode(irCodes[0].Data, off_air);
+                        ((OmniMenuItem)item).AddIRCode(irCodes[0].Data, inLibrary);
                     }
                     item.Visible = item.IsCompleted;
                     node.Tag = item;
@@ -1948,16 +1948,16 @@ namespace IRConfigurator
                 {
                     if (irCodes[1] != null)
                     {
-                        ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, irCodes[1].Data, off_air);
+                        ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, irCodes[1].Data, inLibrary);
                     }
                     else
                     {
-                        ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, null, off_air);
+                        ((ProntoMenuItem)item).AddIRCode(irCodes[0].Data, null, inLibrary);
                     }
                 }
                 else
                 {
-                    ((OmniMenuItem)item).AddIRCode(irCodes[0].Data, off_air);
+                    ((OmniMenuItem)item).AddIRCode(irCodes[0].Data, inLibrary);
                 }
                 item.Visible = item.IsCompleted;
                 newNode.Checked = item.IsCompleted;

@@ -111,8 +111,8 @@ namespace IRConfigurator
 
             device = _device;
             // Kept in fields so FormClosing detaches the same handlers Load attached.
-            StatusUpdate = new EventHandler<DeviceStatusArgs>(omni_OmniStatusUpdate);
-            ProgressUpdate = new EventHandler<RWProgressEventArgs>(omni_OmniRWProgressed);
+            StatusUpdate = new EventHandler<DeviceStatusArgs>(device_StatusUpdate);
+            ProgressUpdate = new EventHandler<RWProgressEventArgs>(device_RWProgressed);
 
             if (read) {
                 this.Text = TextManager.GetString("ID_READING_TITLE");
@@ -155,12 +155,12 @@ namespace IRConfigurator
             }
         }
 
-        private void omni_OmniRWProgressed(object sender, RWProgressEventArgs e)
+        private void device_RWProgressed(object sender, RWProgressEventArgs e)
         {
             if (InvokeRequired) {
                 // Device events arrive on the worker thread; Invoke runs this on the UI thread and
                 // blocks the worker until it returns.
-                Invoke(new EventHandler<IRConfigurator.Device.RWProgressEventArgs>(omni_OmniRWProgressed), sender, e);
+                Invoke(new EventHandler<IRConfigurator.Device.RWProgressEventArgs>(device_RWProgressed), sender, e);
                 return;
             }
             switch (e.Status) {
@@ -182,10 +182,10 @@ namespace IRConfigurator
             }
         }
 
-        private void omni_OmniStatusUpdate(object sender, DeviceStatusArgs e)
+        private void device_StatusUpdate(object sender, DeviceStatusArgs e)
         {
             if (InvokeRequired) {
-                Invoke(new EventHandler<IRConfigurator.Device.DeviceStatusArgs>(omni_OmniStatusUpdate), sender, e);
+                Invoke(new EventHandler<IRConfigurator.Device.DeviceStatusArgs>(device_StatusUpdate), sender, e);
                 return;
             }
             switch (e.Status) {

@@ -93,7 +93,7 @@ namespace IRConfigurator.Data
             ProntoMenuItem[] mlist = menuList.ToArray();
             int i;
             ProntoMenuItem pitem = null;            
-            bool hulu = false;
+            bool seqItemSplitOff = false;
             for (i = 0; i < mlist.Length; ++i)
             {
                 ProntoMenuItem item = mlist[i];
@@ -104,7 +104,7 @@ namespace IRConfigurator.Data
                 {                    
                     // Once any sequence item has been split off, categories must be remapped even
                     // if it was hidden and never added.
-                    hulu = true;
+                    seqItemSplitOff = true;
                     if (item.Visible)
                     {
                         item.Parent = (byte)mainMenu.Count;
@@ -137,7 +137,7 @@ namespace IRConfigurator.Data
                 }
                 else if (item.ItemType == MenuItemType.ItemCategory)
                 {
-                    if (seqItems.Count > 0 || hulu)
+                    if (seqItems.Count > 0 || seqItemSplitOff)
                     {
                         indexMap.Add(i + 1, mainMenu.Count);
                     }

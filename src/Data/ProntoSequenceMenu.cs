@@ -108,7 +108,7 @@ namespace IRConfigurator.Data
         /// </summary>
         public List<ProntoMenuItem> GetSequence(byte index)
         {
-            List<ProntoMenuItem> tmp = new List<ProntoMenuItem>();
+            List<ProntoMenuItem> seqList = new List<ProntoMenuItem>();
             byte current = index;
             int cnt = 1;
             while (current != END_ENTRY)
@@ -123,11 +123,11 @@ namespace IRConfigurator.Data
                     item.IRCodeIndex[i] = Data[current * ENTRY_SIZE + 4 + i];
                 if (item.IRCodeIndex[0] != 0xff) //Ignore missing IR Code
                     item.Flags |= (byte)MenuItemFlag.LEARNT;
-                tmp.Add(item);
+                seqList.Add(item);
                 current = Data[current * ENTRY_SIZE + 3];
                 cnt++;
             }
-            return tmp;
+            return seqList;
         }
     }
 }

@@ -55,51 +55,51 @@ namespace IRConfigurator.Device
                 // shift; e.g. 0x01200040 gives 0x0040 and 0x0120.
                 if (DeviceDriver.ParamRead(NodeID, STRUCT_INDEX_ADDR, out value) != 0)
                     throw new IRException(IR_ERROR.IR_COMMS);
-                ushort menueStructureAddr = (ushort)value;
+                ushort menuStructureAddr = (ushort)value;
                 value = value >> 16;
 
-                ushort menueTextIndexAddr = (ushort)value;
+                ushort menuTextIndexAddr = (ushort)value;
 
                 if (DeviceDriver.ParamRead(NodeID, STRING_CODES_ADDR, out value) != 0)
                     throw new IRException(IR_ERROR.IR_COMMS);
-                ushort menueTextAddr = (ushort)value;
+                ushort menuTextAddr = (ushort)value;
                 value = value >> 16;
-                ushort menueIRCodeAddr = (ushort)value;
+                ushort menuIRCodeAddr = (ushort)value;
 
                 if (DeviceDriver.ParamRead(NodeID, ASSIGN_FUNCS, out value) != 0)
                     throw new IRException(IR_ERROR.IR_COMMS);
 
-                ushort menueShortcutAddr = (ushort)value;
+                ushort menuShortcutAddr = (ushort)value;
                 value = value >> 16;
                 // Only the low byte of the upper half is used as the shortcut table size.
-                ushort menueShortcutSize = (ushort)(value & 0xff);
+                ushort menuShortcutSize = (ushort)(value & 0xff);
 
                 if (DeviceDriver.ParamRead(NodeID, SEQUENCE_INDEX_ADDR, out value) != 0)
                     throw new IRException(IR_ERROR.IR_COMMS);
-                ushort SequenceMenuAddr = (ushort)value;
+                ushort sequenceMenuAddr = (ushort)value;
 
                 value = value >> 16;
-                ushort SequenceMenuSize = (ushort)value;
+                ushort sequenceMenuSize = (ushort)value;
 
                 if (DeviceDriver.ParamRead(NodeID, IR_CONFIG_ADDR, out value) != 0)
                     throw new IRException(IR_ERROR.IR_COMMS);
 
-                ushort singleCodeMaxSize = (ushort)value;
+                ushort irCodeEndAddr = (ushort)value;
                 // Table sizes come from the gap to the next table, so the tables are assumed to
                 // lie in this order: structure, text index, text, shortcut. If an address comes
                 // out lower than the one before it, the ushort subtraction wraps to a large size.
-                ushort menueStructureSize = (ushort)(menueTextIndexAddr - menueStructureAddr);
-                ushort menueIndexSize = (ushort)(menueTextAddr - menueTextIndexAddr);
-                ushort menueTextSize = (ushort)(menueShortcutAddr - menueTextAddr);
+                ushort menuStructureSize = (ushort)(menuTextIndexAddr - menuStructureAddr);
+                ushort menuIndexSize = (ushort)(menuTextAddr - menuTextIndexAddr);
+                ushort menuTextSize = (ushort)(menuShortcutAddr - menuTextAddr);
                 // The IR code table runs from its start up to the end address held in
                 // IR_CONFIG_ADDR.
-                ushort menueIRCodeSize = (ushort)(singleCodeMaxSize - menueIRCodeAddr);
+                ushort menuIRCodeSize = (ushort)(irCodeEndAddr - menuIRCodeAddr);
 
-                menuStructure = new ProntoMenuStructure(menueStructureAddr, SequenceMenuAddr, menueStructureSize, SequenceMenuSize);
-                menuIndex = new ProntoTextIndex(menueTextIndexAddr, menueIndexSize);
-                menuText = new ProntoTextTable(menueTextAddr, menueTextSize);
-                menuIRCode = new ProntoIRCodeTable(menueIRCodeAddr, menueIRCodeSize);
-                menuShortcut = new ProntoShortcutTable(menueShortcutAddr, menueShortcutSize);
+                menuStructure = new ProntoMenuStructure(menuStructureAddr, sequenceMenuAddr, menuStructureSize, sequenceMenuSize);
+                menuIndex = new ProntoTextIndex(menuTextIndexAddr, menuIndexSize);
+                menuText = new ProntoTextTable(menuTextAddr, menuTextSize);
+                menuIRCode = new ProntoIRCodeTable(menuIRCodeAddr, menuIRCodeSize);
+                menuShortcut = new ProntoShortcutTable(menuShortcutAddr, menuShortcutSize);
                 // base.Open is called only after every table exists, so IsOpen never reports true
                 // with null tables.
                 base.Open();

@@ -1117,7 +1117,6 @@ namespace IRConfigurator
                     // shortcut. The copy is not bound to any slot, so it is set back to 7 or 8.
                     if (workingNode.ImageIndex % 5 == 4 || workingNode.ImageIndex % 5 == 0) 
                     {
-                        // {LETTER: COLOR/XED}
                         workingNode.ImageIndex -= 2;
                         workingNode.SelectedImageIndex = workingNode.ImageIndex;
                     }
@@ -1139,7 +1138,6 @@ namespace IRConfigurator
                 {
                     if (workingNode.ImageIndex % 5 == 4 || workingNode.ImageIndex % 5 == 0)
                     {
-                        // {LETTER: COLOR/XED}
                         workingNode.ImageIndex -= 2;
                         workingNode.SelectedImageIndex = workingNode.ImageIndex;
                     }
@@ -2090,7 +2088,6 @@ namespace IRConfigurator
 
                 if (notFound)
                 {
-                    // {LETTER: COLOR/XED}
                     if (treeNode.ImageIndex % 5 == 4 || treeNode.ImageIndex % 5 == 0)
                     {
                         treeNode.ImageIndex -= 2;

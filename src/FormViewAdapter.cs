@@ -650,8 +650,8 @@ namespace IRConfigurator
             // Lines available below the title, measured in regular-font lines. The loop below
             // stops on yPos instead.
             linesPerPage = (e.MarginBounds.Height - printFontBoldLargeFont.GetHeight(e.Graphics)) / printFontRegularFont.GetHeight(e.Graphics);
-            leftMargin = (float)(e.MarginBounds.Left);
-            yPos = (float)(e.MarginBounds.Top);
+            leftMargin = e.MarginBounds.Left;
+            yPos = e.MarginBounds.Top;
 
             String title = PrintHeader;
             SizeF stringSize = e.Graphics.MeasureString(title, printFontBoldLargeFont);
@@ -665,7 +665,7 @@ namespace IRConfigurator
                 node = currentMenu.GetMenuList<IRMenuItem>().ElementAt(printLine);
                 // Each nesting level indents the item by 30 units. LevelOf gives the depth within
                 // the menu.
-                leftMargin = (float)e.MarginBounds.Left + currentMenu.LevelOf(node) * 30;
+                leftMargin = e.MarginBounds.Left + currentMenu.LevelOf(node) * 30;
 
                 // A top-level item gets a blank line above it and is printed bold and underlined,
                 // with extra space below.
@@ -734,7 +734,7 @@ namespace IRConfigurator
             listView1.Items.Clear();
             for (int i = 0; i < 8; i++)
             {
-                string name = "#" + ((int)(i + 1)).ToString();
+                string name = "#" + (i + 1).ToString();
 
                 ListViewItem item = new ListViewItem(name);
                 item.SubItems.Add(NEW_SHORTCUT);
@@ -789,7 +789,7 @@ namespace IRConfigurator
                 }
                 else
                 {
-                    containerNodes[(int)item.Parent].Nodes.Add(newNode);
+                    containerNodes[item.Parent].Nodes.Add(newNode);
                 }
 
                 // Items with either bit of 0x50 set are registered as parents, so that later items

@@ -34,7 +34,7 @@ namespace IRConfigurator
                         // Packs version and language into the exit code: major 1, minor 2 gives
                         // 0x0102, shifted to 0x01020000, then the language ID is added to the low
                         // 16 bits.
-                        int _resp = ((int)_ver.Major << 8) + (int)_ver.Minor;
+                        int _resp = (_ver.Major << 8) + _ver.Minor;
                         _resp = _resp << 16;
                         return _resp += TextManager.GetCurrentLangID();
                     }

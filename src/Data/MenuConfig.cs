@@ -75,7 +75,7 @@ namespace IRConfigurator.Data
 
         public int LevelOf<X>(X item) where X : IRMenuItem
         {
-            IRMenuItem item2 = item as IRMenuItem;
+            IRMenuItem item2 = item;
             int level = 0;
             while (item2.Parent != 0 && item2.Parent != 255)
             {

@@ -40,9 +40,8 @@ namespace IRConfigurator.Data
                     {
                         OmniDatFormatter.Deserialize(s, menuFile);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        String t = e.Message;
                         throw new Exception(TextManager.GetString("ID_ERROR_BAD_FILE"));
                     }
                 }

@@ -110,7 +110,6 @@ namespace IRConfigurator.Data
         {
             List<ProntoMenuItem> seqList = new List<ProntoMenuItem>();
             byte current = index;
-            int cnt = 1;
             while (current != END_ENTRY)
             {
                 ProntoMenuItem item = new ProntoMenuItem(MenuItemType.ItemFunction);
@@ -125,7 +124,6 @@ namespace IRConfigurator.Data
                     item.Flags |= (byte)MenuItemFlag.LEARNT;
                 seqList.Add(item);
                 current = Data[current * ENTRY_SIZE + 3];
-                cnt++;
             }
             return seqList;
         }

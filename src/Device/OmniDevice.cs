@@ -280,7 +280,7 @@ namespace IRConfigurator.Device
                     if (config.ShortcutList[i] != null)
                         indexList.Add((byte)(menuStructure.MainMenu.IndexOf(config.ShortcutList[i]) + 1));
                     else
-                        indexList.Add((byte)0);
+                        indexList.Add(0);
                 }
                 menuShortcut.Load(indexList);
 

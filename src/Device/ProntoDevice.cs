@@ -201,9 +201,9 @@ namespace IRConfigurator.Device
                         irCodeExt = null;
                         // Codes sit in fixed-size slots, so slot N starts at StartAddr + N *
                         // MaxIRCodeSize; e.g. slot 3 with a size of 100 starts 300 bytes in.
-                        paramAddr = (uint)(menuIRCode.StartAddr + prmi.IRCodeIndex[0] * config.MaxIRCodeSize);
+                        paramAddr = menuIRCode.StartAddr + prmi.IRCodeIndex[0] * config.MaxIRCodeSize;
 
-                        Read(menuIRCode, paramAddr, (uint)config.MaxIRCodeSize);
+                        Read(menuIRCode, paramAddr, config.MaxIRCodeSize);
 
                         if (prmi.IRCodeIndex[1] == 255)//single irCode
                         {
@@ -218,18 +218,18 @@ namespace IRConfigurator.Device
                             // each MaxIRCodeSize long.
                             irCode = new byte[config.MaxIRCodeSize * 2];
                             Array.Copy(menuIRCode.Data, prmi.IRCodeIndex[0] * config.MaxIRCodeSize, irCode, 0, config.MaxIRCodeSize);
-                            paramAddr = (uint)(menuIRCode.StartAddr + prmi.IRCodeIndex[1] * config.MaxIRCodeSize);
+                            paramAddr = menuIRCode.StartAddr + prmi.IRCodeIndex[1] * config.MaxIRCodeSize;
 
-                            Read(menuIRCode, paramAddr, (uint)config.MaxIRCodeSize);
+                            Read(menuIRCode, paramAddr, config.MaxIRCodeSize);
                             Array.Copy(menuIRCode.Data, prmi.IRCodeIndex[1] * config.MaxIRCodeSize, irCode, config.MaxIRCodeSize, config.MaxIRCodeSize);
                         }
                         // Slots 2 and 3 hold an optional extended code with the same
                         // single-or-toggle-pair layout; irCodeExt stays null when slot 2 is 255.
                         if (prmi.IRCodeIndex[2] != 255)
                         {
-                            paramAddr = (uint)(menuIRCode.StartAddr + prmi.IRCodeIndex[2] * config.MaxIRCodeSize);
+                            paramAddr = menuIRCode.StartAddr + prmi.IRCodeIndex[2] * config.MaxIRCodeSize;
 
-                            Read(menuIRCode, paramAddr, (uint)config.MaxIRCodeSize);
+                            Read(menuIRCode, paramAddr, config.MaxIRCodeSize);
                             if (prmi.IRCodeIndex[3] == 255)//single irCode
                             {
                                 irCodeExt = new byte[config.MaxIRCodeSize];
@@ -239,9 +239,9 @@ namespace IRConfigurator.Device
                             {
                                 irCodeExt = new byte[config.MaxIRCodeSize * 2];
                                 Array.Copy(menuIRCode.Data, prmi.IRCodeIndex[2] * config.MaxIRCodeSize, irCodeExt, 0, config.MaxIRCodeSize);
-                                paramAddr = (uint)(menuIRCode.StartAddr + prmi.IRCodeIndex[3] * config.MaxIRCodeSize);
+                                paramAddr = menuIRCode.StartAddr + prmi.IRCodeIndex[3] * config.MaxIRCodeSize;
 
-                                Read(menuIRCode, paramAddr, (uint)config.MaxIRCodeSize);
+                                Read(menuIRCode, paramAddr, config.MaxIRCodeSize);
                                 Array.Copy(menuIRCode.Data, prmi.IRCodeIndex[3] * config.MaxIRCodeSize, irCodeExt, config.MaxIRCodeSize, config.MaxIRCodeSize);
                             }
                         }

@@ -39,12 +39,12 @@ namespace IRConfigurator.Device
             {
                 Busy = true;
 
-                if (DeviceDriver.ParamRead(NodeID, IR_VERSION, out value) != 0)
+                if (DeviceDriver.ParamRead(NodeID, IR_VERSION, out value) != RB_ERROR.RB_NONE)
                     throw new IRException(IR_ERROR.IR_COMMS);
 
                 // Only version 4 passes this check, so the lower bound never rejects anything
                 // beyond it; only the low byte of the parameter is compared.
-                if (((byte)value < 2 || (byte)value != 4))
+                if (((byte)value < (byte)IRMENU_VERSION.IRMENU_VERSION_2 || (byte)value != (byte)IRMENU_VERSION.IRMENU_VERSION_4))
                     throw new IRException(IR_ERROR.IR_VERSION);
 
                 // Set only after the version check, so currentVersion is always 4 once Open
@@ -53,20 +53,20 @@ namespace IRConfigurator.Device
 
                 // Each parameter packs two 16-bit addresses: low half first, high half after the
                 // shift; e.g. 0x01200040 gives 0x0040 and 0x0120.
-                if (DeviceDriver.ParamRead(NodeID, STRUCT_INDEX_ADDR, out value) != 0)
+                if (DeviceDriver.ParamRead(NodeID, STRUCT_INDEX_ADDR, out value) != RB_ERROR.RB_NONE)
                     throw new IRException(IR_ERROR.IR_COMMS);
                 ushort menuStructureAddr = (ushort)value;
                 value = value >> 16;
 
                 ushort menuTextIndexAddr = (ushort)value;
 
-                if (DeviceDriver.ParamRead(NodeID, STRING_CODES_ADDR, out value) != 0)
+                if (DeviceDriver.ParamRead(NodeID, STRING_CODES_ADDR, out value) != RB_ERROR.RB_NONE)
                     throw new IRException(IR_ERROR.IR_COMMS);
                 ushort menuTextAddr = (ushort)value;
                 value = value >> 16;
                 ushort menuIRCodeAddr = (ushort)value;
 
-                if (DeviceDriver.ParamRead(NodeID, ASSIGN_FUNCS, out value) != 0)
+                if (DeviceDriver.ParamRead(NodeID, ASSIGN_FUNCS, out value) != RB_ERROR.RB_NONE)
                     throw new IRException(IR_ERROR.IR_COMMS);
 
                 ushort menuShortcutAddr = (ushort)value;
@@ -74,14 +74,14 @@ namespace IRConfigurator.Device
                 // Only the low byte of the upper half is used as the shortcut table size.
                 ushort menuShortcutSize = (ushort)(value & 0xff);
 
-                if (DeviceDriver.ParamRead(NodeID, SEQUENCE_INDEX_ADDR, out value) != 0)
+                if (DeviceDriver.ParamRead(NodeID, SEQUENCE_INDEX_ADDR, out value) != RB_ERROR.RB_NONE)
                     throw new IRException(IR_ERROR.IR_COMMS);
                 ushort sequenceMenuAddr = (ushort)value;
 
                 value = value >> 16;
                 ushort sequenceMenuSize = (ushort)value;
 
-                if (DeviceDriver.ParamRead(NodeID, IR_CONFIG_ADDR, out value) != 0)
+                if (DeviceDriver.ParamRead(NodeID, IR_CONFIG_ADDR, out value) != RB_ERROR.RB_NONE)
                     throw new IRException(IR_ERROR.IR_COMMS);
 
                 ushort irCodeEndAddr = (ushort)value;
@@ -195,7 +195,7 @@ namespace IRConfigurator.Device
                         // An item is skipped when it is incomplete, not a function, or its first
                         // code slot is 255 (no code stored).
                         if (prmi.IsCompleted == false || prmi.ItemType != MenuItemType.ItemFunction ||
-                            prmi.IRCodeIndex[0] == 255)
+                            prmi.IRCodeIndex[0] == ProntoMenuItem.NOIR)
                             continue;
                         irCode = null;
                         irCodeExt = null;
@@ -205,7 +205,7 @@ namespace IRConfigurator.Device
 
                         Read(menuIRCode, paramAddr, config.MaxIRCodeSize);
 
-                        if (prmi.IRCodeIndex[1] == 255)//single irCode
+                        if (prmi.IRCodeIndex[1] == ProntoMenuItem.NOIR)//single irCode
                         {
                             irCode = new byte[config.MaxIRCodeSize];
                             // Only the slot just read is copied out of menuIRCode.Data, using the
@@ -225,12 +225,12 @@ namespace IRConfigurator.Device
                         }
                         // Slots 2 and 3 hold an optional extended code with the same
                         // single-or-toggle-pair layout; irCodeExt stays null when slot 2 is 255.
-                        if (prmi.IRCodeIndex[2] != 255)
+                        if (prmi.IRCodeIndex[2] != ProntoMenuItem.NOIR)
                         {
                             paramAddr = menuIRCode.StartAddr + prmi.IRCodeIndex[2] * config.MaxIRCodeSize;
 
                             Read(menuIRCode, paramAddr, config.MaxIRCodeSize);
-                            if (prmi.IRCodeIndex[3] == 255)//single irCode
+                            if (prmi.IRCodeIndex[3] == ProntoMenuItem.NOIR)//single irCode
                             {
                                 irCodeExt = new byte[config.MaxIRCodeSize];
                                 Array.Copy(menuIRCode.Data, prmi.IRCodeIndex[2] * config.MaxIRCodeSize, irCodeExt, 0, config.MaxIRCodeSize);
@@ -327,7 +327,7 @@ namespace IRConfigurator.Device
                 OnStatusUpdate(new DeviceStatusArgs(DeviceStatus.WRITE_STRUCTURE));
 
                 // Starts the write session that ACCESS_FINISHED ends below.
-                DeviceDriver.ParamWrite(NodeID, 0xFF010F, 0);//send write begin to device;
+                DeviceDriver.ParamWrite(NodeID, WRITE_BEGIN, 0);//send write begin to device;
                 writeBegun = true;
 
                 Write(menuStructure, menuStructure.Size);

@@ -38,7 +38,7 @@ namespace IRConfigurator.Utilities
                 string path;
                 // Menu versions numbered 4 and above use one code database file, earlier versions
                 // the other.
-                if ((byte)version >= 4)
+                if (version >= Data.IRMENU_VERSION.IRMENU_VERSION_4)
                 {
                     path = CurrentLocation + @"\ProntoIRDatabase.sdf";
                 }

@@ -182,15 +182,15 @@ namespace IRConfigurator.Data
                         else
                         {
                             item.IRCodeIndex[0] = (byte)IRCodeList.Count;
-                            item.IRCodeIndex[1] = 0xFF;
+                            item.IRCodeIndex[1] = ProntoMenuItem.NOIR;
                             IRCodeList.Add(ircode);
                         }
                         // toggle 2
                         ircode = item.GetIRCode(IRCodeToggle.IRCodeToggle1);
                         if (ircode.Length == 0)
                         {
-                            item.IRCodeIndex[2] = 0xFF;
-                            item.IRCodeIndex[3] = 0xFF;
+                            item.IRCodeIndex[2] = ProntoMenuItem.NOIR;
+                            item.IRCodeIndex[3] = ProntoMenuItem.NOIR;
                         }
                         else if (ircode.Length > MAX_IRCODE_SIZE)
                         {
@@ -205,7 +205,7 @@ namespace IRConfigurator.Data
                         else
                         {
                             item.IRCodeIndex[2] = (byte)IRCodeList.Count;
-                            item.IRCodeIndex[3] = 0xFF;
+                            item.IRCodeIndex[3] = ProntoMenuItem.NOIR;
                             IRCodeList.Add(ircode);
                         }
                         item.Visible = true;
@@ -213,7 +213,7 @@ namespace IRConfigurator.Data
                     else
                     {
                         item.IRCodeIndex[0] = item.IRCodeIndex[1] =
-                            item.IRCodeIndex[2] = item.IRCodeIndex[3] = 0xFF;
+                            item.IRCodeIndex[2] = item.IRCodeIndex[3] = ProntoMenuItem.NOIR;
                         item.Visible = false;
                     }
                 }

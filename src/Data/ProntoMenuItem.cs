@@ -23,9 +23,9 @@ namespace IRConfigurator.Data
         public ProntoMenuItem(): base()
         {
             seqIndex = NOIR;
-            // The four 255 entries mean no association, and NUM_CODE must be 4 for this
+            // The four NOIR entries mean no association, and NUM_CODE must be 4 for this
             // initializer to compile.
-            irCodeIndex = new byte[NUM_CODE] { 255, 255, 255, 255 };
+            irCodeIndex = new byte[NUM_CODE] { NOIR, NOIR, NOIR, NOIR };
             irCode1 = new List<byte>();
             irCode2 = new List<byte>();
         }
@@ -33,7 +33,7 @@ namespace IRConfigurator.Data
         public ProntoMenuItem(MenuItemType type): base(type)
         {
             seqIndex = NOIR;
-            irCodeIndex = new byte[NUM_CODE] { 255, 255, 255, 255 };
+            irCodeIndex = new byte[NUM_CODE] { NOIR, NOIR, NOIR, NOIR };
             irCode1 = new List<byte>();
             irCode2 = new List<byte>();
         }
@@ -41,7 +41,7 @@ namespace IRConfigurator.Data
         public ProntoMenuItem(MenuItemType type, string _name): base (type, _name)
         {
             seqIndex = NOIR;
-            irCodeIndex = new byte[NUM_CODE] { 255, 255, 255, 255 };
+            irCodeIndex = new byte[NUM_CODE] { NOIR, NOIR, NOIR, NOIR };
             irCode1 = new List<byte>();
             irCode2 = new List<byte>();
         }
@@ -49,7 +49,7 @@ namespace IRConfigurator.Data
         public ProntoMenuItem(IRMenuItem item) : base(item)
         {
             seqIndex = NOIR;
-            irCodeIndex = new byte[NUM_CODE] { 255, 255, 255, 255 };
+            irCodeIndex = new byte[NUM_CODE] { NOIR, NOIR, NOIR, NOIR };
             irCode1 = new List<byte>();
             irCode2 = new List<byte>();
         }
@@ -58,7 +58,7 @@ namespace IRConfigurator.Data
             : base(item)
         {
             seqIndex = NOIR;
-            irCodeIndex = new byte[NUM_CODE] { 255, 255, 255, 255 };
+            irCodeIndex = new byte[NUM_CODE] { NOIR, NOIR, NOIR, NOIR };
             irCode1 = new List<byte>();
             // Only the IR codes are copied, through GetIRCode copies so no list is shared; the
             // sequence and code indexes start empty as in the other constructors.
@@ -155,7 +155,7 @@ namespace IRConfigurator.Data
             // The following fields are not serialiazed
             // to be compatible with Keys library file
             seqIndex = NOIR;
-            irCodeIndex = new byte[4] { NOIR, NOIR, NOIR, NOIR };
+            irCodeIndex = new byte[NUM_CODE] { NOIR, NOIR, NOIR, NOIR };
         }
 
         public override void GetObjectData(SerializationInfo info, StreamingContext ctxt)

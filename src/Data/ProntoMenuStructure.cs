@@ -163,7 +163,7 @@ namespace IRConfigurator.Data
                 Data[i * MENU_ENTRY_SIZE + 1] = item.Parent;
                 Data[i * MENU_ENTRY_SIZE + 2] = item.TextIndex;
                 Data[i * MENU_ENTRY_SIZE + 3] = item.SeqIndex;                
-                for (int j = 0; j < 4; ++j)
+                for (int j = 0; j < ProntoMenuItem.NUM_CODE; ++j)
                 {
                     // Bytes 4 to 7 of the entry hold the four IRCodeIndex values.
                     Data[i * MENU_ENTRY_SIZE + 4 + j] = item.IRCodeIndex[j];
@@ -230,7 +230,7 @@ namespace IRConfigurator.Data
                 item.Parent = Data[i * MENU_ENTRY_SIZE + 1];
                 item.TextIndex = Data[i * MENU_ENTRY_SIZE + 2];
                 item.SeqIndex = Data[i * MENU_ENTRY_SIZE + 3];
-                for (int j = 0; j < 4; ++j)
+                for (int j = 0; j < ProntoMenuItem.NUM_CODE; ++j)
                 {
                     item.IRCodeIndex[j] = Data[i * MENU_ENTRY_SIZE + 4 + j];
                 }

@@ -92,7 +92,7 @@ namespace IRConfigurator.Data
                 Data[last * ENTRY_SIZE + 1] = item.Parent;
                 Data[last * ENTRY_SIZE + 2] = item.TextIndex;
                 Data[last * ENTRY_SIZE + 3] = END_ENTRY;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < ProntoMenuItem.NUM_CODE; i++)
                 {
                     Data[last * ENTRY_SIZE + 4 + i] = item.IRCodeIndex[i];
                 }
@@ -118,9 +118,9 @@ namespace IRConfigurator.Data
                 item.TextIndex = Data[current * ENTRY_SIZE + 2];
                 if (item.TextIndex == 0xff) //Ignore missing text
                     item.Name = "New Command";
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < ProntoMenuItem.NUM_CODE; i++)
                     item.IRCodeIndex[i] = Data[current * ENTRY_SIZE + 4 + i];
-                if (item.IRCodeIndex[0] != 0xff) //Ignore missing IR Code
+                if (item.IRCodeIndex[0] != ProntoMenuItem.NOIR) //Ignore missing IR Code
                     item.Flags |= (byte)MenuItemFlag.LEARNT;
                 seqList.Add(item);
                 current = Data[current * ENTRY_SIZE + 3];

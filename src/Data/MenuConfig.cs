@@ -89,7 +89,7 @@ namespace IRConfigurator.Data
         {
             menuFile.MenuList.Clear();
             menuFile.Shortcuts.Clear();
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < MenuFile<T>.SHORTCUT_MAX; i++)
                 menuFile.Shortcuts.Add(default(T));
         }
 

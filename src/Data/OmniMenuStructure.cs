@@ -165,10 +165,10 @@ namespace IRConfigurator.Data
                 {
                     item.Parent = (byte)indexMap[item.Parent];
                 }
-                Data[Offset + i * 4] = item.Flags;
-                Data[Offset + i * 4 + 1] = item.Parent;
-                Data[Offset + i * 4 + 2] = item.TextIndex;
-                Data[Offset + i * 4 + 3] = item.OpCodeIndex;
+                Data[Offset + i * MENU_ENTRY_SIZE] = item.Flags;
+                Data[Offset + i * MENU_ENTRY_SIZE + 1] = item.Parent;
+                Data[Offset + i * MENU_ENTRY_SIZE + 2] = item.TextIndex;
+                Data[Offset + i * MENU_ENTRY_SIZE + 3] = item.OpCodeIndex;
                 i++;
             }
             // Sentinel entry 0 has parent 0xff, which GetMenuList treats as end of list.

@@ -792,9 +792,9 @@ namespace IRConfigurator
                     containerNodes[item.Parent].Nodes.Add(newNode);
                 }
 
-                // Items with either bit of 0x50 set are registered as parents, so that later items
-                // can attach under them.
-                if ((item.Flags & 0x50) > 0)
+                // Items with the category or the macro bit set are registered as parents, so that
+                // later items can attach under them.
+                if ((item.Flags & (byte)(MenuItemFlag.DIRECTORY | MenuItemFlag.MACRO)) > 0)
                 {
                     containerNodes.Add(position, newNode);
                 }

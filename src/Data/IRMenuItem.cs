@@ -25,14 +25,13 @@ namespace IRConfigurator.Data
         {
             if (type == MenuItemType.ItemCategory)
             {
-                // 64 is 0x40, the category bit; 255 in parent means no parent.
-                flags = 64;
+                // 255 in parent means no parent.
+                flags = (byte)MenuItemFlag.DIRECTORY;
                 parent = 255;
             }
             else if (type == MenuItemType.ItemMacro)
             {
-                // 16 is 0x10, the macro bit.
-                flags = 16;
+                flags = (byte)MenuItemFlag.MACRO;
                 parent = 255;
             }
             else
@@ -80,10 +79,10 @@ namespace IRConfigurator.Data
         {
             get 
             {
-                // 0x50 tests the category and macro bits together; macro wins when both are set.
-                if ((flags & 0x50) > 0)
+                // Tests the category and macro bits together; macro wins when both are set.
+                if ((flags & (byte)(MenuItemFlag.DIRECTORY | MenuItemFlag.MACRO)) > 0)
                 {
-                    if ((flags & 0x10) > 0)
+                    if ((flags & (byte)MenuItemFlag.MACRO) > 0)
                     {
                         return MenuItemType.ItemMacro;
                     }
@@ -103,7 +102,7 @@ namespace IRConfigurator.Data
         {
             get 
             { 
-                if ((flags & 0x80) > 0) 
+                if ((flags & (byte)MenuItemFlag.VISIBLE) > 0) 
                     return true;
                 else
                     return false;
@@ -111,9 +110,9 @@ namespace IRConfigurator.Data
             set 
             { 
                 if (value == true)
-                    flags |= 0x80;
+                    flags |= (byte)MenuItemFlag.VISIBLE;
                 else
-                    flags &= 0x7F;
+                    flags &= (byte)MenuItemFlag.INVISIBLE_MASK;
             }
         }
 
@@ -121,7 +120,7 @@ namespace IRConfigurator.Data
         {
             get
             {
-                if ((flags & 0x20) > 0)
+                if ((flags & (byte)MenuItemFlag.LEARNT) > 0)
                     return true;
                 else
                     return false;
@@ -132,7 +131,7 @@ namespace IRConfigurator.Data
         {
             get
             {
-                if ((flags & 0x8) > 0)
+                if ((flags & (byte)MenuItemFlag.CODE_IN_LIB) > 0)
                     return true;
                 else
                     return false;

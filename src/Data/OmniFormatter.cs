@@ -183,7 +183,7 @@ namespace IRConfigurator.Data
                             }
                         }
 
-                        if((item.Flags & 0x80) > 0)
+                        if((item.Flags & (byte)MenuItemFlag.VISIBLE) > 0)
                         {
                             // A visible record with parent 255 carries no code.
                             if(item.Parent != 255)

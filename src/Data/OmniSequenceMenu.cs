@@ -170,7 +170,7 @@ namespace IRConfigurator.Data
                 // completed flag 0x20.
                 if (item.OpCodeIndex != 255)
                 {
-                    item.Flags |= (byte)0x20;
+                    item.Flags |= (byte)MenuItemFlag.LEARNT;
                 }
                 item.TextIndex = 255;
 

@@ -127,8 +127,8 @@ namespace IRConfigurator.Data
                 if( _irCode2 != null && _irCode2.Length > 0) irCode2.AddRange(_irCode2);
                 // Flags are only ORed here, so bit 8 from an earlier library import survives a
                 // later learnt code.
-                flags |= 32;
-                if (inLibrary) flags |= 8;
+                flags |= (byte)MenuItemFlag.LEARNT;
+                if (inLibrary) flags |= (byte)MenuItemFlag.CODE_IN_LIB;
             }
         }
         /// <summary>

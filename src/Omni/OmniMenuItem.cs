@@ -66,10 +66,10 @@ namespace IRConfigurator.Omni
                 irCode.AddRange(_irCode);
                 // The library bit is only ever added here, never cleared by a later call with
                 // inLibrary false.
-                this.flags |= (byte)0x20; //it is completed
+                this.flags |= (byte)MenuItemFlag.LEARNT; //it is completed
                 if (inLibrary == true)
                 {
-                    this.flags |= (byte)0x8;
+                    this.flags |= (byte)MenuItemFlag.CODE_IN_LIB;
                 }
             }
         }

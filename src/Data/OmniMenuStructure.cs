@@ -124,7 +124,7 @@ namespace IRConfigurator.Data
                     {
                         // Bit 0x20 marks a macro that owns a sequence. OpCodeIndex records how
                         // many sequence items come before this macro's own.
-                        item.Flags |= 0x20;
+                        item.Flags |= (byte)MenuItemFlag.LEARNT;
                         item.OpCodeIndex = (byte)seqItems.Count;
                         // A macro with no visible step after it links no sequence: 0xFF ends a
                         // chain at once.
@@ -135,7 +135,7 @@ namespace IRConfigurator.Data
                     {
                         // A hidden macro has all its flags cleared, so the 0x20 bit is not set and
                         // no sequence is linked.
-                        item.Flags &= 0;
+                        item.Flags &= (byte)MenuItemFlag.CLEAR_MASK;
                     }
                 }
                 else if (item.ItemType == MenuItemType.ItemCategory)

@@ -121,7 +121,7 @@ namespace IRConfigurator.Data
                 {
                     if (item.Visible)
                     {
-                        item.Flags |= 0x20;
+                        item.Flags |= (byte)MenuItemFlag.LEARNT;
                         item.SeqIndex = (byte)seqItems.Count;
                         // A macro with no visible step after it links no sequence: 0xff ends a
                         // chain at once.
@@ -131,7 +131,7 @@ namespace IRConfigurator.Data
                     }
                     else
                     {
-                        item.Flags &= 0;
+                        item.Flags &= (byte)MenuItemFlag.CLEAR_MASK;
                         pitem = item;
                     }
                 }

@@ -1777,8 +1777,8 @@ namespace IRConfigurator
             bool inLibrary = true;
 
             DBCache sourceCache;
-            // Codes from the code library are passed with inLibrary true, and codes from the user's
-            // own library with false.
+            // Codes from the code library are passed with inLibrary true, and codes from the
+            // user's own library with false.
             if(nodeSource.TreeView == treeView2)
             {
                 sourceCache = adaptor.LocalDB;

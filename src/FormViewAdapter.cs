@@ -589,12 +589,16 @@ namespace IRConfigurator
 
             PrintDialog printDialog = new PrintDialog();
             printDialog.Document = printDocument1;
+            // Mono's print dialog wraps the document's controller in a status controller and leaves
+            // it there, and a preview through that one prints; the next preview needs the one it had.
+            PrintController controller = printDocument1.PrintController;
             if (printDialog.ShowDialog() == DialogResult.OK)
             {
                 printLine = 0;
                 printDocument1.Print();
             }
             printDialog.Dispose();
+            printDocument1.PrintController = controller;
         }
 
         public void PrintPreview()
